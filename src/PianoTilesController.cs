@@ -230,7 +230,7 @@ public class PianoTilesController : MonoBehaviour
         {
             // The losing line is at -375 + length * 75 (-300 for one tile). It is reached before
             // the removal line at -375 - length * 75.
-            if (!rows[currentFirstRow].IsCompleted())
+            if (running && !rows[currentFirstRow].IsCompleted())
             {
                 running = false;
                 song.StopSong();
