@@ -1,10 +1,10 @@
+// Stand-in for the engine's scene files: each builder makes the objects, components and prefabs that the scripts'
+// public fields expect, wired as the scene would wire them. Prefabs sit under the inactive object Prefabs.
 using System.Linq;
 using DG.Tweening;
 using UnityEngine;
 using UnityEngine.UI;
 
-// Stand-in for the engine's scene files: each builder makes the objects, components and prefabs that the scripts'
-// public fields expect, wired as the scene would wire them. Prefabs sit under the inactive object Prefabs.
 public static class Scenes
 {
     public static void Splash()

@@ -68,8 +68,9 @@ public class Sequence : Tween
     void Play(float point)
     {
         float start = 0, time = point * duration;
-        foreach (Tween part in parts.TakeWhile(p => time >= start))
+        foreach (Tween part in parts)
         {
+            if (time < start) break;
             part.Goto(Math.Min(1, (time - start) / part.duration));
             start += part.duration;
         }
