@@ -95,10 +95,10 @@ public class PianoTilesController : MonoBehaviour
             // mode.
             uiController.SetBestScore(PlayerPrefs.GetInt("song" + currentSong +"m" + mode,0));
 
-            songLength = song.GetClip().length;
-
             imgBG.sprite = list.background[currentSong];
         }
+
+        songLength = song.GetClip().length;
 
         //We need loop to determine each line. 25 means pos 5 and a length of 3 tiles.
         loop = song.GetLoop();

@@ -120,6 +120,23 @@ public class GameTests
     }
 
     [Fact]
+    public void TestMode_PlaysTheSongTaggedInTheSceneWithoutFailingAtOnce()
+    {
+        PlayerPrefs.DeleteAll();
+        Engine.Reset();
+        Engine.scenes["Test"] = () =>
+        {
+            Scenes.GameScene();
+            Play.Get<PianoTilesController>("Game").testMode = true;
+            UnityEngine.Object.Instantiate(Resources.Load("Songs/OdeToJoy", typeof(Song)) as Song).gameObject.tag = "Song";
+        };
+        Engine.LoadScene("Test");
+        Play.Run("tap Game/row0/1", "wait 1");
+        Assert.True(Play.Shown("EventSystem"));
+        Assert.True(Play.Get<AudioSource>("OdeToJoy(Clone)").isPlaying);
+    }
+
+    [Fact]
     public void GameOver_KeepsTheBestWhenBeatenAddsToTheTotalAndShowsEveryFourthInterstitial()
     {
         Game(0, 0, ("song0m0", 3), ("totalScore", 10), ("AdsShowed", 2));
