@@ -37,4 +37,9 @@ public class BannerAds : MonoBehaviour
     {
         bannerView.Hide();
     }
+
+    private void OnDestroy()
+    {
+        bannerView.Destroy();
+    }
 }
