@@ -6,7 +6,7 @@ using UnityEngine.UI;
 /// <summary>
 /// A tile that is pressed and held. The score depends on how far the rows scroll while it is down.
 /// </summary>
-public class MultiPianoTile : MonoBehaviour , IPointerDownHandler, IPointerUpHandler, IEventSystemHandler {
+public class MultiPianoTile : MonoBehaviour , IPointerDownHandler, IPointerUpHandler {
 
     private const float TILE_HEIGHT = 250;
 

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.UI;
 
-public class PianoTile : MonoBehaviour, IPointerDownHandler, IEventSystemHandler{
+public class PianoTile : MonoBehaviour, IPointerDownHandler{
 
     private bool emptyTile;
     private TilesRow row;
