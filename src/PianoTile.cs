@@ -35,7 +35,7 @@ public class PianoTile : MonoBehaviour, IPointerDownHandler{
     /// <summary>
     /// Taps on a bomb tile count as a failure, like taps on empty tiles.
     /// </summary>
-    public void IsBomb()
+    public void SetBomb()
     {
         isBomb=true;
         imgInsideTile.enabled=false;

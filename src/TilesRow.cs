@@ -52,7 +52,7 @@ public class TilesRow : MonoBehaviour
             }
             else if (i == bomb)
             {
-                go.GetComponent<PianoTile>().IsBomb();
+                go.GetComponent<PianoTile>().SetBomb();
             }
             else
             {
