@@ -173,8 +173,8 @@ public class MainMenuController : MonoBehaviour
     {
         // The play count is keyed by song name, the key SongButton reads for the most-played list.
         // currentSong was saved by SongButton.LoadGameScene.
-        int pr = PlayerPrefs.GetInt("Num_"+listOfMusic.songName[PlayerPrefs.GetInt("currentSong")]) + 1;
-        PlayerPrefs.SetInt("Num_"+listOfMusic.songName[PlayerPrefs.GetInt("currentSong")],pr);
+        int numPlay = PlayerPrefs.GetInt("Num_"+listOfMusic.songName[PlayerPrefs.GetInt("currentSong")]) + 1;
+        PlayerPrefs.SetInt("Num_"+listOfMusic.songName[PlayerPrefs.GetInt("currentSong")],numPlay);
         // 0 is classic, 1 timed and 2 bomb, as PianoTilesController reads them.
         PlayerPrefs.SetInt("mode",i);
         SceneManager.LoadScene("GameScene");
