@@ -9,11 +9,8 @@ public class PianoTilesController : MonoBehaviour
 
     [Header("Tile Prefabs")]
     public GameObject tile;
-    [Header("Tile Prefabs")]
     public GameObject row;
-    [Header("Tile Prefabs")]
     public GameObject startText;
-    [Header("Tile Prefabs")]
     public GameObject multiTile;
 
     [Header("UI Variables")]
